@@ -51,13 +51,14 @@ namespace Mirilix.Example
 			{
 				PubDoc oPubDoc = new PubDoc();
 				oPubDoc.HasDistilleryDoc = Environment.GetEnvironmentVariable("ATTACH_DISTILLERY") != null;
+				Console.WriteLine("Attachs: " + String.Join(" | ", pPlugin.GetActiveDoc().GetNativeData("Attachs")));
 				foreach (string sSheetName in pSheetNames)
+				{
+					int nFirst = oPubDoc.Attachments.Count;
 					oTab.OnAddPage(oPubDoc, sSheetName, false);
-
-				string[] oStored = pPlugin.GetActiveDoc().GetNativeData("Attachs");
-				Console.WriteLine("Attachs: " + String.Join(" | ", oStored));
-				foreach (object[] oAttachment in oPubDoc.Attachments)
-					Console.WriteLine("PDF attachment: " + String.Join(", ", oAttachment));
+					for (int index = nFirst; index < oPubDoc.Attachments.Count; index++)
+						Console.WriteLine("PDF attachment on " + sSheetName + ": " + String.Join(", ", (object[])oPubDoc.Attachments[index]));
+				}
 			}
 			oWindow.Dispose();
 			return eResult;

@@ -233,7 +233,6 @@ namespace Mirilix.Tab
             // 
             // buttonOK
             // 
-            this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             resources.ApplyResources(this.buttonOK, "buttonOK");
             this.buttonOK.Name = "buttonOK";
             this.buttonOK.Click += new System.EventHandler(this.buttonOK_Click);
@@ -285,8 +284,7 @@ namespace Mirilix.Tab
 				textBoxX.Text == "" ||
 				textBoxY.Text == "" )
 			{
-				// Setting DialogResult to None keeps the dialog open, although buttonOK is set to
-				// return OK.
+				// The dialog stays open: only valid inputs set DialogResult to OK below.
 				this.DialogResult = DialogResult.None;
 				PushbuttonPub.MsgBox(this.Handle, "MSG_ERR_ATTACH_INPUTS");
 				return;
@@ -301,6 +299,7 @@ namespace Mirilix.Tab
 			// The stored layout is the unlocalized sheet name, since OnAddPage compares it with
 			// the sheet name it is given.
 			attach.Layout = LocalizationUtil.GetUnlocalizedKeyword(comboBoxLayoutTab.Text);
+			this.DialogResult = DialogResult.OK;
 		}
 
 		/// <summary>
