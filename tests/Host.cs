@@ -15,6 +15,7 @@ namespace Mirilix.Tab.Tests
 		public readonly APlugin Plugin;
 		public readonly FileAttachTab Tab = new FileAttachTab();
 		public readonly Form Window = new Form();
+		static Timer s_oTimer;
 
 		public Host(string pUnit, params string[] pAttachs)
 		{
@@ -67,32 +68,44 @@ namespace Mirilix.Tab.Tests
 		}
 
 		/// <summary>
-		/// Runs each step on the next modal form that comes up (dialog, message box or page), in order.
-		/// Call it before the action that opens the first one.
+		/// Runs each step on the next modal form that comes up (dialog, message box, page or file dialog), in
+		/// order. Call it before the action that opens the first one. A form that no step expects, or that a
+		/// step leaves open for five seconds, is closed, so a broken job fails instead of hanging.
 		/// </summary>
 		public static void Drive(params Action<Form>[] pSteps)
 		{
-			Timer oTimer = new Timer();
-			oTimer.Interval = 50;
+			if (s_oTimer != null)
+				s_oTimer.Dispose();
+			s_oTimer = new Timer();
+			s_oTimer.Interval = 50;
 			int nStep = 0;
 			int nTicks = 0;
-			Form oLast = Application.OpenForms[Application.OpenForms.Count - 1];
-			oTimer.Tick += delegate
+			Form oHostWindow = Application.OpenForms[Application.OpenForms.Count - 1];
+			Form oLast = oHostWindow;
+			Form oSeen = oHostWindow;
+			s_oTimer.Tick += delegate
 			{
-				Form oTop = Application.OpenForms[Application.OpenForms.Count - 1];
-				if (++nTicks > 200)
-				{
-					oTimer.Stop();
-					oTop.Close();
-				}
-				if (oTop == oLast)
+				Form oTop = oHostWindow;
+				foreach (Form oForm in Application.OpenForms)
+					if (oForm.Visible)
+						oTop = oForm;
+				if (oTop == oHostWindow)
 					return;
-				oLast = oTop;
-				if (++nStep == pSteps.Length)
-					oTimer.Stop();
-				oTop.BeginInvoke(pSteps[nStep - 1], oTop);
+				if (oTop != oLast && nStep < pSteps.Length)
+				{
+					if (oTop != oSeen)
+					{
+						oSeen = oTop;
+						return;
+					}
+					nTicks = 0;
+					oLast = oTop;
+					oTop.BeginInvoke(pSteps[nStep++], oTop);
+				}
+				else if (oTop != oLast || ++nTicks > 100)
+					oTop.Close();
 			};
-			oTimer.Start();
+			s_oTimer.Start();
 		}
 
 		public void Dispose()
