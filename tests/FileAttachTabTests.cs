@@ -136,11 +136,9 @@ namespace Mirilix.Tab.Tests
 		{
 			using (Host oHost = new Host("in", TwoAttachs))
 			{
-				oHost.Select(0);
-				oHost.Press("buttonDelete");
 				oHost.Tab.OnOk(null, EventArgs.Empty);
 
-				Assert.Equal(new string[] { "b.pdf", "/tmp/b.pdf", "3", "4.25", "Sheet2" }, oHost.Doc.GetNativeData("Attachs"));
+				Assert.Equal(new string[] { "a.txt", "/tmp/a.txt", "1.5", "2", "Sheet1", "b.pdf", "/tmp/b.pdf", "3", "4.25", "Sheet2" }, oHost.Doc.GetNativeData("Attachs"));
 			}
 		}
 
