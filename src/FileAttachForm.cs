@@ -180,6 +180,7 @@ namespace Mirilix.Tab
             this.textBoxY.Name = "textBoxY";
             this.textBoxY.Precision = ((short)(0));
             this.textBoxY.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.textBox_KeyPress);
+            this.textBoxY.PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(this.textBox_PreviewKeyDown);
             this.textBoxY.Leave += new System.EventHandler(this.OnTextFormat);
             // 
             // textBoxX
@@ -191,6 +192,7 @@ namespace Mirilix.Tab
             this.textBoxX.Name = "textBoxX";
             this.textBoxX.Precision = ((short)(0));
             this.textBoxX.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.textBox_KeyPress);
+            this.textBoxX.PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(this.textBox_PreviewKeyDown);
             this.textBoxX.Leave += new System.EventHandler(this.OnTextFormat);
             // 
             // labelInchX
@@ -313,6 +315,13 @@ namespace Mirilix.Tab
 			attach.X = (double)textBoxX.Data;
 			attach.Y = (double)textBoxY.Data;
 			attach.Layout = LocalizationUtil.GetUnlocalizedKeyword(comboBoxLayoutTab.Text);
+		}
+
+		private void textBox_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
+		{
+			// Enter is an input key of the value fields, so it reaches textBox_KeyPress and not the
+			// accept button, which would close the dialog before the value is formatted.
+			e.IsInputKey = e.KeyCode == Keys.Enter;
 		}
 
 		private void textBox_KeyPress(object sender, KeyPressEventArgs e)

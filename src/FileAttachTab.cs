@@ -517,6 +517,7 @@ namespace Mirilix.Tab
 				eResult = oForm.ShowDialog(this);
 				// The returned item is kept even when the dialog is cancelled.
 				attach = oForm.File;
+				oForm.Dispose();
 			}
 			catch(Exception ex)
 			{

@@ -22,8 +22,8 @@ namespace Mirilix.Tab
 			m_oLayout = "";
 			m_oLocalizedLayout = "";
 
-			// The sub-item count must match the indexes the setters use. InitializeMember adds
-			// four cells and the constructor adds the fifth, for the layout.
+			// The sub-item count must match the indexes the setters use. InitializeMember fills
+			// the first four cells and the constructor adds the fifth, for the layout.
 			SubItems.Add(m_oLayout);
 		}
 
@@ -43,7 +43,7 @@ namespace Mirilix.Tab
 			m_ox = 0;
 			m_oy = 0;
 
-			SubItems.Add(m_sFileName);
+			Text = m_sFileName;
 			SubItems.Add(m_opath);
 			SubItems.Add(m_ox.ToString());
 			SubItems.Add(m_oy.ToString());

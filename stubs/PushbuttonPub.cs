@@ -15,14 +15,6 @@ namespace Mirilix.SDK
 		public object Buffer { get; set; }
 		public object Data { get; set; }
 		public short Precision { get; set; }
-
-		/// <summary>
-		/// Enter belongs to the text box, which formats its value, and does not reach the accept button.
-		/// </summary>
-		protected override bool IsInputKey(Keys keyData)
-		{
-			return keyData == Keys.Enter || base.IsInputKey(keyData);
-		}
 	}
 
 	public class Log

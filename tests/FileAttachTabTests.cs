@@ -49,6 +49,7 @@ namespace Mirilix.Tab.Tests
 
 				Assert.Equal(3, oHost.List.Items.Count);
 				Assert.Equal(Path.GetFileName(sFile) + "|" + sFile + "|0|0|Sheet2", oHost.Row(2));
+				Assert.Equal(oHost.List.Columns.Count, oHost.List.Items[2].SubItems.Count);
 				File.Delete(sFile);
 			}
 		}
@@ -167,14 +168,18 @@ namespace Mirilix.Tab.Tests
 				{
 					TextBox oTextBoxX = Host.Get<TextBox>(pDialog, "textBoxX");
 					TextBox oTextBoxY = Host.Get<TextBox>(pDialog, "textBoxY");
+					Host.Get<TextBox>(pDialog, "textBoxFileName").Text = "/tmp/v.txt";
 					oTextBoxX.Focus();
 					oTextBoxX.Text = "2.5 cm";
 					oTextBoxY.Focus();
 					sX = oTextBoxX.Text;
 					oTextBoxY.Text = "7";
-					Host.Raise(oTextBoxY, "OnKeyPress", new KeyPressEventArgs('\r'));
+					// Enter goes the way the message loop sends a key: the dialog's key handling first.
+					Message oEnter = Message.Create(oTextBoxY.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
+					if (oTextBoxY.PreProcessControlMessage(ref oEnter) != PreProcessControlState.MessageProcessed)
+						Host.Raise(oTextBoxY, "OnKeyPress", new KeyPressEventArgs('\r'));
 					sY = oTextBoxY.Text;
-					bStillOpen = pDialog.Visible;
+					bStillOpen = pDialog.DialogResult == DialogResult.None;
 					Host.Press(pDialog, "buttonCancel");
 				});
 				oHost.Press("buttonAdd");
