@@ -19,7 +19,7 @@ namespace Mirilix.Tab
 		private Button buttonOK;
 		private Button buttonCancel;
 		private Button buttonHelp;
-		private Label label_FileName;
+		private Label labelFileName;
 		private TextBox textBoxFileName;
 		private Button buttonBrowse;
 		private Label labelY;
@@ -112,7 +112,7 @@ namespace Mirilix.Tab
 			this.groupBoxSelectFile = new System.Windows.Forms.GroupBox();
 			this.buttonBrowse = new System.Windows.Forms.Button();
 			this.textBoxFileName = new System.Windows.Forms.TextBox();
-			this.label_FileName = new System.Windows.Forms.Label();
+			this.labelFileName = new System.Windows.Forms.Label();
 			this.groupBoxFileLocation = new System.Windows.Forms.GroupBox();
 			this.textBoxY = new Mirilix.SDK.PushbuttonTextBox();
 			this.textBoxX = new Mirilix.SDK.PushbuttonTextBox();
@@ -135,7 +135,7 @@ namespace Mirilix.Tab
             // 
             this.groupBoxSelectFile.Controls.Add(this.buttonBrowse);
             this.groupBoxSelectFile.Controls.Add(this.textBoxFileName);
-            this.groupBoxSelectFile.Controls.Add(this.label_FileName);
+            this.groupBoxSelectFile.Controls.Add(this.labelFileName);
             resources.ApplyResources(this.groupBoxSelectFile, "groupBoxSelectFile");
             this.groupBoxSelectFile.Name = "groupBoxSelectFile";
             this.groupBoxSelectFile.TabStop = false;
@@ -151,10 +151,10 @@ namespace Mirilix.Tab
             resources.ApplyResources(this.textBoxFileName, "textBoxFileName");
             this.textBoxFileName.Name = "textBoxFileName";
             // 
-            // label_FileName
+            // labelFileName
             // 
-            resources.ApplyResources(this.label_FileName, "labelFileName");
-            this.label_FileName.Name = "labelFileName";
+            resources.ApplyResources(this.labelFileName, "labelFileName");
+            this.labelFileName.Name = "labelFileName";
             // 
             // groupBoxFileLocation
             // 
