@@ -78,8 +78,8 @@ namespace Mirilix.Tab
 			textBoxFileName.Text = attach.Path;
 			// Appending the default unit to the number gives the text box a value with its unit
 			// suffix, which OnTextFormat then normalizes.
-			textBoxX.Text = (double)attach.X + m_oPlugin.DefaultUnit();
-			textBoxY.Text = (double)attach.Y + m_oPlugin.DefaultUnit();
+			textBoxX.Text = attach.X + m_oPlugin.DefaultUnit();
+			textBoxY.Text = attach.Y + m_oPlugin.DefaultUnit();
 			comboBoxLayoutTab.Text = LocalizationUtil.GetLocalizedKeyword(attach.Layout);
 
 			pPlugin.OnTextFormat(textBoxX);
