@@ -486,9 +486,9 @@ namespace Mirilix.Tab
 			m_bIsModify = true;
 
 			// The dialog edits a copy, so pressing Cancel leaves the row in the list unchanged.
-			FileAttachment pModifiedFile = ((FileAttachment)listView.SelectedItems[0]).copy();
+			FileAttachment oModifiedFile = ((FileAttachment)listView.SelectedItems[0]).copy();
 
-			switch(ShowFileAttachForm(pModifiedFile))
+			switch(ShowFileAttachForm(oModifiedFile))
 			{
 				case DialogResult.OK:
 					ModifyFileAttach(attach);
