@@ -15,7 +15,7 @@ namespace Mirilix.Tab.Tests
 	{
 		static readonly string[] TwoAttachs = { "old.txt", "/tmp/a.txt", "1.5", "2", "Sheet1", "b.pdf", "/tmp/b.pdf", "3", "4.25", "Sheet2" };
 
-		#region Jobs
+		#region What the user does
 
 		[Fact]
 		public void LoadSettingsShowsStoredAttachments()
@@ -228,7 +228,7 @@ namespace Mirilix.Tab.Tests
 
 		#endregion
 
-		#region Rules
+		#region The rules behind it
 
 		[Fact]
 		public void OnGetPointConvertsPointsToMetresAndAppendsOrReplaces()
